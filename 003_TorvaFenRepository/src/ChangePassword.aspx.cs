@@ -1,0 +1,12 @@
+using System;
+
+namespace TorvaFen.Repository
+{
+    public partial class ChangePassword : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace TorvaFen.Repository
+{
+    public partial class TempRegister : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+        
+    }
+}
