@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace TorvaFen.Domain.Extensions
 {
@@ -12,6 +13,23 @@ namespace TorvaFen.Domain.Extensions
         {
             if (s == null) return true;
             return s.Trim() == string.Empty;
+        }
+
+        /// <summary>
+        /// Compares two paths ignoring case and a trailing separator, e.g. "C:\Test\" equals "c:\test".
+        /// </summary>
+        public static bool PathEquals(this string s, string path)
+        {
+            return string.Equals(s.TrimEnd(Path.DirectorySeparatorChar), path.TrimEnd(Path.DirectorySeparatorChar),
+                                 StringComparison.InvariantCultureIgnoreCase);
+        }
+
+        /// <summary>
+        /// A case-insensitive prefix test; a prefix that ends in a separator matches whole folder names.
+        /// </summary>
+        public static bool PathStartsWith(this string s, string prefix)
+        {
+            return s.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase);
         }
     }
 }

@@ -6,6 +6,7 @@ using TorvaFen.Domain;
 using Path = System.IO.Path;
 using System.Collections.Generic;
 using System.Web.Configuration;
+using TorvaFen.Repository.Mapping;
 
 namespace TorvaFen.Repository.Services
 {

@@ -2,7 +2,7 @@ using TorvaFen.Domain;
 using TorvaFen.Domain.Extensions;
 using System.Collections.Generic;
 
-namespace TorvaFen.Repository.Services
+namespace TorvaFen.Repository.Mapping
 {
     public class PathEqualityComparer : IEqualityComparer<FileSystemInfo>
     {
