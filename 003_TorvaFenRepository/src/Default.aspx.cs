@@ -148,11 +148,11 @@ namespace TorvaFen.Repository
                 imgIcon.Src = "img/folder.png";
                 imgIcon.Alt = "Folder";
 
-                // At root level a name such as "C:" gets a trailing "\". Without it, the next
+                // At root level a name such as "C:" gets a trailing separator. Without it, the next
                 // Path.Combine would give the drive-relative "C:Test" instead of "C:\Test".
                 aLink.HRef = "?d=" +
                              HttpUtility.UrlEncode(Path.Combine(CurrentLocation, ((DirectoryInfo)(dataItem)).Name) +
-                                                   (CurrentLocation == string.Empty ? @"\" : string.Empty));
+                                                   (CurrentLocation == string.Empty ? Path.DirectorySeparatorChar.ToString() : string.Empty));
                 return;
             }
         }
