@@ -111,6 +111,10 @@ namespace Backend.Tests
 
             Assert.Contains("File \"" + path + "\" has been sent successfully.", browser.Get("Default.aspx" + file.Value));
             Assert.Equal(new[] { path + "|" + user }, DrainRequests());
+
+            // Searching from the file's page (the GET of Post records the click) sends the file no second time.
+            browser.Post("Default.aspx" + file.Value, "txtSearchQuery", "low", "btnSearch", "Search");
+            Assert.Equal(new[] { path + "|" + user }, DrainRequests());
         }
 
         [Fact]
@@ -181,9 +185,12 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void AddRequest_AnswersUserNotFound_ForAPairThatIsNoOnes()
+        public void AddRequest_AnswersUserNotFound_ForAPairThatIsNoOnes_OrAnotherUsersName()
         {
             Assert.Equal("User not found", AddRequest(@"C:\a.txt", "nobody", Guid.NewGuid().ToString(), Guid.NewGuid().ToString()));
+            string other = NewName();
+            AddUser(other);
+            Assert.Equal("User not found", AddRequest(@"C:\a.txt", other, AddUser(NewName()).Elements().Select(e => e.Value).ToArray()));
             Assert.Empty(DrainRequests());
         }
 

@@ -81,9 +81,9 @@ namespace TorvaFen.Repository
                 ShowDirectoryListing();
             }
 
-            // This runs on every load where f is present, so one link click both lists the file's
-            // directory and records the request.
-            MakeFileRequests();
+            // This runs on the first load where f is present, so one link click both lists the file's
+            // directory and records the request; a postback from that page records nothing again.
+            if (!Page.IsPostBack) MakeFileRequests();
         }
 
         private void ShowSearchResults()

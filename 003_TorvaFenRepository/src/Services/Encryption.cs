@@ -1,12 +1,13 @@
 using System;
 using System.Text;
+using System.Configuration;
 using System.Security.Cryptography;
 
 namespace TorvaFen.Repository.Services
 {
     class Encryption
     {
-        private const string key = "PLACEHOLDER-3DES-KEY-24B";
+        private static readonly string key = ConfigurationManager.AppSettings["TorvaFen.Repository.Services.Encryption.Key"];
 
         public string Encrypt(string data)
         {

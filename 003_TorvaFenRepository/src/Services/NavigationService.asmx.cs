@@ -25,9 +25,9 @@ namespace TorvaFen.Repository.Services
         public FileSystemInfo[] GetDirectoryListing(string path, string key, string value)
         {
             // Appends a trailing separator so the prefix test in MapAtPath and IsSubFolder matches
-            // whole folder names; an empty path stays empty and means the root.
-            path = path.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) || string.IsNullOrEmpty(path) ?
-                        path : path + System.IO.Path.DirectorySeparatorChar;
+            // whole folder names; an empty or null path becomes empty and means the root.
+            path = string.IsNullOrEmpty(path) || path.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ?
+                        path ?? string.Empty : path + System.IO.Path.DirectorySeparatorChar;
             // Owners are stored encrypted, so the filter compares against the encrypted user name
             // rather than decrypting every row.
             var encryptedUser = new UserKeyMapping().GetUsernameFromKey(key, value);

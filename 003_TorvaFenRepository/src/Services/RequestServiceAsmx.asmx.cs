@@ -24,7 +24,7 @@ namespace TorvaFen.Repository.Services
                 int batchSize = Convert.ToInt32(ConfigurationManager.AppSettings["TorvaFen.Repository.Services.RequestService.BatchSize"]);
                 var requestData = (from r in db.Requests
                           where r.DateSent == null
-                          select r).Take(batchSize);
+                          select r).Take(batchSize).ToList();
 
                 IList<TorvaFen.Domain.Request> requests = MapDataToRequest(requestData.ToList());
 
@@ -44,7 +44,7 @@ namespace TorvaFen.Repository.Services
                 {
                     UserKeyMapping mapping = new UserKeyMapping();
                     string username = mapping.GetUsernameFromKey(key, value);
-                    if (!db.Users.Any(u => u.Username == username))
+                    if (!db.Users.Any(u => u.Username == username) || username != new Encryption().Encrypt(user))
                     {
                         return "User not found";
                     }
