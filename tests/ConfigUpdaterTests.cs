@@ -12,6 +12,7 @@ namespace Backend.Tests
         private const string ClientConfig =
             @"<configuration>
                 <appSettings>
+                  <!-- The folder that the client keeps its files in. -->
                   <add key=""ServerSideFilePath"" value=""C:\old"" />
                   <add key=""Other"" value=""keep"" />
                 </appSettings>

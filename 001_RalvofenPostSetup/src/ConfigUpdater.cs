@@ -29,7 +29,7 @@ namespace Ralvofen.PostSetup
 
             foreach (XmlNode node in appSettings.ChildNodes)
             {
-                if (filePathKeys.Contains(node.Attributes["key"].Value))
+                if (node.Name == "add" && filePathKeys.Contains(node.Attributes["key"].Value))
                 {
                     node.Attributes["value"].Value = installationFolder;
                 }

@@ -170,7 +170,7 @@ namespace Ralvofen.PostSetup
             {
                 WebRequest req = WebRequest.Create(url);
 
-                req.GetResponse();
+                req.GetResponse().Close();
             }
             catch (WebException)
             {
@@ -210,15 +210,23 @@ namespace Ralvofen.PostSetup
                 return;
             }
 
-            SetFolderPermissions();
-            SetDbPermissions();
+            try
+            {
+                SetFolderPermissions();
+                SetDbPermissions();
 
-            CrawlerConfigUpdater crawler = new CrawlerConfigUpdater();
-            crawler.Update(crawlerConfig, installationFolder.Text, webServiceAddress.Text);
-            MailerConfigUpdater mailer = new MailerConfigUpdater();
-            mailer.Update(mailerConfig, installationFolder.Text, webServiceAddress.Text);
-            AdminConfigUpdater admin = new AdminConfigUpdater();
-            admin.Update(adminConfig, installationFolder.Text, webServiceAddress.Text);
+                CrawlerConfigUpdater crawler = new CrawlerConfigUpdater();
+                crawler.Update(crawlerConfig, installationFolder.Text, webServiceAddress.Text);
+                MailerConfigUpdater mailer = new MailerConfigUpdater();
+                mailer.Update(mailerConfig, installationFolder.Text, webServiceAddress.Text);
+                AdminConfigUpdater admin = new AdminConfigUpdater();
+                admin.Update(adminConfig, installationFolder.Text, webServiceAddress.Text);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Ralvofen was unable to save your settings: " + ex.Message, "Settings Not Updated", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
 
             MessageBox.Show("Ralvofen has been successfully installed.", "Settings Updated", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
@@ -227,7 +235,7 @@ namespace Ralvofen.PostSetup
         {
             FileInfo dbFile = new FileInfo(Path.Combine(installationFolder.Text, "Ralvofen.sdf"));
             FileSecurity fileSec = dbFile.GetAccessControl();
-            fileSec.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl ,AccessControlType.Allow));
+            fileSec.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.Modify ,AccessControlType.Allow));
             dbFile.SetAccessControl(fileSec);
         }
 
@@ -235,7 +243,7 @@ namespace Ralvofen.PostSetup
         {
             DirectoryInfo folderInfo = new DirectoryInfo(installationFolder.Text);
             DirectorySecurity folderSec = folderInfo.GetAccessControl();
-            folderSec.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
+            folderSec.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.Modify, AccessControlType.Allow));
             folderInfo.SetAccessControl(folderSec);
         }
 
