@@ -26,9 +26,9 @@ namespace TorvaFen.Repository.Services
                           where r.DateSent == null
                           select r).Take(batchSize).ToList();
 
-                IList<TorvaFen.Domain.Request> requests = MapDataToRequest(requestData.ToList());
+                IList<TorvaFen.Domain.Request> requests = MapDataToRequest(requestData);
 
-                requestData.ToList().ForEach(r => r.DateSent = DateTime.Now);
+                requestData.ForEach(r => r.DateSent = DateTime.Now);
                 db.SubmitChanges();
 
                 return requests.ToArray();
@@ -44,12 +44,11 @@ namespace TorvaFen.Repository.Services
                 {
                     UserKeyMapping mapping = new UserKeyMapping();
                     string username = mapping.GetUsernameFromKey(key, value);
-                    if (!db.Users.Any(u => u.Username == username) || username != new Encryption().Encrypt(user))
+                    Encryption encryption = new Encryption();
+                    if (!db.Users.Any(u => u.Username == username) || username != encryption.Encrypt(user))
                     {
                         return "User not found";
                     }
-
-                    Encryption encryption = new Encryption();
 
                     Repository.Data.Request request = new Repository.Data.Request
                     {
