@@ -38,9 +38,9 @@ namespace Ralvofen.PostSetup
 
         private void UpdateServiceReference(string webServicesAddress)
         {
-            XmlNode appSettings = this.doc.DocumentElement.GetElementsByTagName("client")[0];
+            XmlNode client = this.doc.DocumentElement.GetElementsByTagName("client")[0];
 
-            foreach (XmlNode node in appSettings.ChildNodes)
+            foreach (XmlNode node in client.ChildNodes)
             {
                 if (node.Name == "endpoint" && node.Attributes["name"].Value == endpointName)
                 {

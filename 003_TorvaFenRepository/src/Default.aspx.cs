@@ -89,14 +89,14 @@ namespace TorvaFen.Repository
         private void ShowSearchResults()
         {
             KeyValuePair keyValue = new UserKeyMapping().GetKeyForUser(this.User.Identity.Name);
-            lstFileSystemInfo.DataSource = new NavigationServiceAsmx().Search(RequestedSearch, keyValue.Key.ToString(), keyValue.Value.ToString());
+            lstFileSystemInfo.DataSource = new NavigationServiceAsmx().Search(RequestedSearch, keyValue.Key, keyValue.Value);
             lstFileSystemInfo.DataBind();
         }
 
         private void ShowDirectoryListing()
         {
             KeyValuePair keyValue = new UserKeyMapping().GetKeyForUser(this.User.Identity.Name);
-            lstFileSystemInfo.DataSource = new NavigationServiceAsmx().GetDirectoryListing(CurrentLocation, keyValue.Key.ToString(), keyValue.Value.ToString());
+            lstFileSystemInfo.DataSource = new NavigationServiceAsmx().GetDirectoryListing(CurrentLocation, keyValue.Key, keyValue.Value);
             lstFileSystemInfo.DataBind();
         }
 
@@ -105,14 +105,8 @@ namespace TorvaFen.Repository
             if (string.IsNullOrEmpty(RequestedFile))
                 return;
 
-            Domain.Request fileRequest = new Domain.Request
-            {
-                Path = RequestedFile,
-                User = this.User.Identity.Name
-            };
-
             KeyValuePair keyValue = new UserKeyMapping().GetKeyForUser(this.User.Identity.Name);
-            new RequestServiceAsmx().AddRequest(fileRequest.Path, fileRequest.User, keyValue.Key.ToString(), keyValue.Value.ToString());
+            new RequestServiceAsmx().AddRequest(RequestedFile, this.User.Identity.Name, keyValue.Key, keyValue.Value);
 
             // The path comes from the query string, so it is HTML-encoded before going into
             // markup.

@@ -31,8 +31,6 @@ namespace TorvaFen.Repository
         {
             PublishingService publisher = new PublishingService();
 
-            string currentUserName = currentUser.UserName;
-
             // The five entries cover two files in one folder, nested folders of different depths,
             // two entries both named Abc.txt in different folders, and a file directly under the
             // drive root. They all share the same owner and dates.
@@ -92,7 +90,7 @@ namespace TorvaFen.Repository
 
             // The entries are published under the signed-in user's name, which is also each
             // entry's Owner.
-            publisher.PublishPath(currentUserName, infos);
+            publisher.PublishPath(currentUser.UserName, infos);
         }
     }
 }

@@ -34,17 +34,17 @@ namespace TorvaFen.Repository.Services
 
             using (var context = new Data.Context())
             {
-                var folders = context.FileSystemInfos.Where(f =>
+                var entries = context.FileSystemInfos.Where(f =>
                     f.Owner == encryptedUser);
                 // Files are kept only when their parent directory equals the requested path, so
                 // files in deeper folders are left out.
-                var filesInRoot = MapDataToFileSystemInfo(folders)
+                var filesInPath = MapDataToFileSystemInfo(entries)
                                             .Where(f => System.IO.Path.GetDirectoryName(f.Path).PathEquals(path))
                                             .OrderBy(f => f.Name);
 
                 // Every row is mapped a second time as a folder, without its name, so folders
                 // exist only as the paths of stored files.
-                var childrenFolders = MapDataToFileSystemInfo(folders, true);
+                var childrenFolders = MapDataToFileSystemInfo(entries, true);
 
                 // Deeper paths are cut back to their first segment below the requested path, then
                 // duplicates are dropped by path; for example "a\b\c" under "a\" becomes "a\b".
@@ -53,7 +53,7 @@ namespace TorvaFen.Repository.Services
                                             .Distinct(new PathEqualityComparer())
                                             .OrderBy(f => f.Name);
                 // Folders come first, each group sorted by name.
-                return foldersInPath.Union(filesInRoot).ToArray();
+                return foldersInPath.Union(filesInPath).ToArray();
             }
         }
 
@@ -99,16 +99,16 @@ namespace TorvaFen.Repository.Services
         private System.Collections.Generic.IEnumerable<FileSystemInfo> MapDataToFileSystemInfo
             (System.Collections.Generic.IEnumerable<Data.FileSystemInfo> data, bool mapAsFolder = false)
         {
-            Encryption e = new Encryption();
+            Encryption encryption = new Encryption();
             var infos = new System.Collections.Generic.List<FileSystemInfo>();
             foreach (var fileSystemInfo in data)
             {
                 FileSystemInfo info;
                 if (mapAsFolder)
                 {
-                    info = new DirectoryInfo();
-                    var folder = info as DirectoryInfo;
-                    folder.Path = e.Decrypt(fileSystemInfo.Path);
+                    var folder = new DirectoryInfo();
+                    info = folder;
+                    folder.Path = encryption.Decrypt(fileSystemInfo.Path);
                     // Folder duplicates are skipped here by exact path; Distinct in
                     // GetDirectoryListing removes duplicates that appear after truncation.
                     if (infos.Any(d => d.Path == folder.Path))
@@ -116,16 +116,16 @@ namespace TorvaFen.Repository.Services
                 }
                 else
                 {
-                    info = new FileInfo();
-                    var file = info as FileInfo;
+                    var file = new FileInfo();
+                    info = file;
                     // A missing length is reported as zero.
                     file.Length = fileSystemInfo.Length ?? 0;
                     file.Path = System.IO.Path.Combine(
-                                    e.Decrypt(fileSystemInfo.Path),
-                                    e.Decrypt(fileSystemInfo.Name));
+                                    encryption.Decrypt(fileSystemInfo.Path),
+                                    encryption.Decrypt(fileSystemInfo.Name));
                 }
 
-                info.Owner = e.Decrypt(fileSystemInfo.Owner);
+                info.Owner = encryption.Decrypt(fileSystemInfo.Owner);
                 info.CreationTime = fileSystemInfo.CreationTime;
                 info.LastWriteTime = fileSystemInfo.LastWriteTime;
                 info.LastAccessTime = fileSystemInfo.LastAccessTime;
@@ -142,14 +142,14 @@ namespace TorvaFen.Repository.Services
 
             using (var context = new Data.Context())
             {
-                var folders = context.FileSystemInfos.Where(f =>
+                var entries = context.FileSystemInfos.Where(f =>
                     f.Owner == encryptedUser);
                 // The match is a case-insensitive substring test on the decrypted name across all
                 // folders, not only the current one.
-                var search = MapDataToFileSystemInfo(folders)
+                var search = MapDataToFileSystemInfo(entries)
                                             .Where(f => f.Name.ToLower().Contains(query.ToLower()))
                                             .OrderBy(f => f.Name);
-                return search.ToArray<FileSystemInfo>();
+                return search.ToArray();
             }
         }
     }

@@ -21,21 +21,21 @@ namespace TorvaFen.Repository.Services
             string encryptedUser = new UserKeyMapping().GetUsernameFromKey(key, value);
             using (var context = new Data.Context())
             {
-                var folders = from f in context.FileSystemInfos
+                var entries = from f in context.FileSystemInfos
                               where f.Owner == encryptedUser
                               select f;
 
-                var directories = MapDataToFileSystemInfo(folders, true);
+                var directories = MapDataToFileSystemInfo(entries, true);
               
                 // Find files in the same location as the query path
-                var files1 = MapDataToFileSystemInfo(folders, false).Where(f=>Path.GetDirectoryName(f.Path).Equals(path, StringComparison.InvariantCultureIgnoreCase));
+                var filesAtCurrentDirectory = MapDataToFileSystemInfo(entries, false).Where(f=>Path.GetDirectoryName(f.Path).Equals(path, StringComparison.InvariantCultureIgnoreCase));
                 
                 // find folders in the current directory
 
                 var itemsAtCurrentDirectory = directories.Where(f => IsSubFolder(f, path));
                 var directoriesAtCurrentDirectory = MapAtPath(itemsAtCurrentDirectory, path).Distinct(new PathEqualityComparer()); //we want unique paths here to avoid duplicates
 
-                return directoriesAtCurrentDirectory.Union(files1).ToArray();
+                return directoriesAtCurrentDirectory.Union(filesAtCurrentDirectory).ToArray();
             }
         }
 
@@ -90,9 +90,9 @@ namespace TorvaFen.Repository.Services
 
                 if (mapAsFolder)
                 {
-                    fileOrFolder = new DirectoryInfo();
+                    var folder = new DirectoryInfo();
+                    fileOrFolder = folder;
 
-                    var folder = fileOrFolder as DirectoryInfo;
                     folder.Path = encryptor.Decrypt(file.Path);
 
                     //avoid duplicate folders
@@ -103,8 +103,8 @@ namespace TorvaFen.Repository.Services
                 }
                 else
                 {
-                    fileOrFolder = new FileInfo();
-                    var realFile = fileOrFolder as FileInfo;
+                    var realFile = new FileInfo();
+                    fileOrFolder = realFile;
 
                     realFile.Length = file.Length ?? 0;
                     realFile.Path = Path.Combine(encryptor.Decrypt(file.Path), encryptor.Decrypt(file.Name));
