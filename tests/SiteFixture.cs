@@ -32,7 +32,7 @@ namespace Backend.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Backend.slnx")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
-            site = Process.Start(new ProcessStartInfo("setsid", "bash 003_TorvaFenRepository/start.sh " + port)
+            site = Process.Start(new ProcessStartInfo("setsid", "bash TorvaFen.Repository/start.sh " + port)
             {
                 WorkingDirectory = root,
                 UseShellExecute = false
